@@ -124,8 +124,11 @@ public class Program {
 			return true;
 		case "rabbit":
 			float[] xyz = new float[3];
+			if (words.Length < 5) {
+				return false;
+			}
 			for (int k = 0; k < 3; k++) {
-				if (words.Length < 5 || !float.TryParse (words[k + 2], NumberStyles.Float, CultureInfo.InvariantCulture, out xyz[k])) {
+				if (!float.TryParse (words[k + 2], NumberStyles.Float, CultureInfo.InvariantCulture, out xyz[k])) {
 					return false;
 				}
 			}

@@ -255,13 +255,12 @@ namespace UnityEngine {
 
 	public static class Network {
 		/// <summary>
-		/// This machine's first IPv4 address, or loopback when it has none.
+		/// This machine's first IPv4 address, or loopback when it has none; looked up once.
 		/// </summary>
+		static readonly Lazy<string> address = new Lazy<string> (() => (Dns.GetHostAddresses (Dns.GetHostName ()).FirstOrDefault (a => a.AddressFamily == AddressFamily.InterNetwork && !IPAddress.IsLoopback (a)) ?? IPAddress.Loopback).ToString ());
+
 		public static NetworkPlayer player {
-			get {
-				IPAddress address = Dns.GetHostAddresses (Dns.GetHostName ()).FirstOrDefault (a => a.AddressFamily == AddressFamily.InterNetwork && !IPAddress.IsLoopback (a));
-				return new NetworkPlayer { ipAddress = (address ?? IPAddress.Loopback).ToString () };
-			}
+			get { return new NetworkPlayer { ipAddress = address.Value }; }
 		}
 
 		public static void Disconnect () {
