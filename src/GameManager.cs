@@ -61,6 +61,8 @@ public class GameManager : NetworkBehaviour {
 	}
 
 	void Update () {
+		// Only the server counts the round down; clients get roundTime and gameState synced.
+		if(!isServer) {return;}
 		// In roundStart and roundEnd, roundTime is not updated and keeps its last value.
 		if(gameState == GameState.roundPlaying || gameState == GameState.roundNearEnd) {
 

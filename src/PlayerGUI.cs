@@ -82,7 +82,7 @@ public class PlayerGUI : NetworkBehaviour {
 		fps = transform.FindChild("FirstPersonCharacter");	
 		Vector3 boxSize = new Vector3(50f, 10f, 1f);
 		Vector3 boxPosition = fps.transform.position + new Vector3(0,0,0);
-		Quaternion rotationQuaternion = new Quaternion();
+		Quaternion rotationQuaternion = Quaternion.identity;
 		int layerMask = 1 << 8;
 		// Only colliders on layer 8 are hit; the box has half extents 50 by 10 by 1 and sweeps 70
 		// units along the view direction.

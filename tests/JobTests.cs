@@ -81,6 +81,7 @@ public class JobTests {
 	public void HostStartsServerClientAndBroadcast () {
 		Run ("click ButtonLanHost");
 		Assert.True (NetworkServer.active && NetworkClient.active);
+		Assert.InRange (NetworkManager.singleton.networkPort, 1, 65535);
 		Assert.True (Discovery ().running && Discovery ().isServer);
 		Assert.Contains ("broadcast as server", log.ToString ());
 		Assert.Contains ("just connected, the stage is:1", log.ToString ());
@@ -172,6 +173,11 @@ public class JobTests {
 		Run ("type 127.0.0.1", "click ButtonLanClient", "click ButtonDevUtil");
 		Assert.Equal (1, Game ().gameStage);
 		Assert.Equal (GameManager.GameState.roundEnd, Game ().gameState);
+		// As the server's sync would set it; the client must not count down on its own.
+		Game ().gameState = GameManager.GameState.roundPlaying;
+		Run ("wait 1.5");
+		Assert.Equal (GameManager.GameState.roundPlaying, Game ().gameState);
+		Assert.Equal (0, Game ().roundTime);
 	}
 
 	[Fact]

@@ -56,7 +56,7 @@ namespace UnityEngine.Networking
 			discoveryNetwork = GetComponent<DiscoveryNetwork>();
 			gameManager = FindObjectOfType<GameManager>();
 			manager = GetComponent<NetworkManager> ();
-			manager.networkPort = 77777;
+			manager.networkPort = 7777;
 
 			objectInputIpAdress = GameObject.Find("InputAddress");
 			inputIP = objectInputIpAdress.GetComponent<InputField>();
