@@ -81,7 +81,7 @@ public class PlayerGUI : NetworkBehaviour {
 	void getTarget(){
 		fps = transform.FindChild("FirstPersonCharacter");	
 		Vector3 boxSize = new Vector3(50f, 10f, 1f);
-		Vector3 boxPosition = fps.transform.position + new Vector3(0,0,0);
+		Vector3 boxPosition = fps.transform.position;
 		Quaternion rotationQuaternion = Quaternion.identity;
 		int layerMask = 1 << 8;
 		// Only colliders on layer 8 are hit; the box has half extents 50 by 10 by 1 and sweeps 70
@@ -117,8 +117,7 @@ public class PlayerGUI : NetworkBehaviour {
 					// Skips the local player's own collider so it never gets a label.
 					if (id != GetComponent<NetworkIdentity>().netId) {
 						Transform cameraTransform = transform.FindChild ("PlayerCamera");
-						Component comp = cameraTransform.GetComponent<Camera> ();
-						Camera cameraComponent = (Camera)comp;
+						Camera cameraComponent = cameraTransform.GetComponent<Camera> ();
 						Vector3 location = cameraComponent.WorldToScreenPoint (hit.transform.position);
 						PlayerName playerName = hit.transform.GetComponent<PlayerName>();
 						string name = playerName.playerID;
