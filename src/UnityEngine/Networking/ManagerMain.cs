@@ -187,13 +187,12 @@ namespace UnityEngine.Networking
 				ButtonLanStop.interactable = true;
 				inputIP.interactable = false;
 
-				Text stxt = GameObject.Find("Status Text").GetComponent<Text>();
 				if (NetworkServer.active) {
-					stxt.text = "server ok";
+					statusText.text = "server ok";
 				}
 				if (NetworkClient.active)
 				{
-					stxt.text = "client ok";
+					statusText.text = "client ok";
 				}
 			}
 			// A connected client is marked ready and given a player only after an explicit
