@@ -6,8 +6,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// One test a job of shared/JOBS.md, run through the start's scene and commands, then the cases
-/// that the jobs rest on.
+/// One test for each thing the game does, run through the start's scene and commands, then the
+/// cases that these rest on.
 /// </summary>
 public class JobTests {
 	readonly StringWriter log = new StringWriter ();
